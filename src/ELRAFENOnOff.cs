@@ -1,0 +1,73 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace PrisaVel
+{
+    public class ELRAFENOnOff : ELRAFENSlider
+    {
+        /// <summary>
+        /// ELRAFENOnOffオブジェクトを初期化します
+        /// </summary>
+        public ELRAFENOnOff(PictureBox PicBox)
+            : base(PicBox, "", "On", "Off", 0.5f)
+        {
+            IsOnOff = true;
+        }
+
+        protected override void DrawButton()
+        {
+            DrawButtonTop(Color.FromArgb(222, 222, 222));
+
+            StringFormat sf = new StringFormat();
+            sf.Alignment = StringAlignment.Center;
+            sf.LineAlignment = StringAlignment.Center;
+
+            bmpBody = new Bitmap(m_DrawRect.Width * 2 - bmpButton.Width, m_DrawRect.Height);
+            Graphics gr = Graphics.FromImage(bmpBody);
+
+            gr.Clear(Color.White);
+
+            int cng = 2;
+            int R = 192; int G = 192; int B = 192;
+            int ColorChange = 0;
+            int Counter = 0;
+            int BlueRise = (255 - m_DrawRect.Height * cng);
+            for (int x = 0; x < m_DrawRect.Height; x++)
+            {
+                Color Color = Color.FromArgb(ColorChange, Counter, BlueRise);
+                gr.DrawLine(new Pen(Color), 0, x, m_DrawRect.Width - bmpButton.Width / 2, x);
+
+                ColorChange = ColorChange + cng > 255 ? 255 : ColorChange + cng;
+                Counter = Counter + cng > 255 ? 255 : Counter + cng;
+                BlueRise = BlueRise + cng > 255 ? 255 : BlueRise + cng;
+
+                Color Color2 = Color.FromArgb(R, G, B);
+                gr.DrawLine(new Pen(Color2), m_DrawRect.Width - bmpButton.Width / 2, x, bmpBody.Width, x);
+                R = R + cng > 255 ? 255 : R + cng;
+                G = G + cng > 255 ? 255 : G + cng;
+                B = B + cng > 255 ? 255 : B + cng;
+            }
+
+            gr.DrawString(m_CaptionLeft, m_TextFont, new SolidBrush(m_TextColor), new RectangleF(0, 0, m_DrawRect.Width - bmpButton.Width, m_DrawRect.Height), sf);
+            gr.DrawString(m_CaptionRight, m_TextFont, Brushes.Gray, new RectangleF(m_DrawRect.Width, 0, m_DrawRect.Width - bmpButton.Width, m_DrawRect.Height), sf);
+
+            gr.DrawImage(bmpButton, m_DrawRect.Width - bmpButton.Width, 0);
+
+            bmpBody = GraphicsUtil.RoundCorner(bmpBody, 5, Color.Black);
+        }
+
+        protected override void Paint(Graphics gr)
+        {
+            ButtonLeft += Mouse.MoveDistance.Width;
+            if (ButtonLeft < m_DrawRect.Left) ButtonLeft = m_DrawRect.Left;
+            if (ButtonLeft + bmpButton.Width > m_DrawRect.Right) ButtonLeft = m_DrawRect.Right - bmpButton.Width;
+
+            gr.DrawImage(bmpBody, ButtonLeft - (m_DrawRect.Width - bmpButton.Width), 0);
+            if (Mouse.IsDown)
+            {
+                gr.DrawImage(bmpButtonPushed, ButtonLeft, 0);
+            }
+            GraphicsUtil.DrawRoundCorner(gr, m_DrawRect, 5, m_PictureBackColor);
+        }
+    }
+}
