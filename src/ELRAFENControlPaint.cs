@@ -294,7 +294,7 @@ namespace PrisaVel
                     new Rectangle(Rect.X,Rect.Bottom - CornerheigHt,CornerWidth,CornerheigHt),
                     new Rectangle(0,CornerheigHt,CornerWidth,CornerheigHt), GraphicsUnit.Pixel);
             }
-            if ((Flags & RoundBorderFlags.Right) != 0 || (Flags & RoundBorderFlags.LeftTop) != 0)
+            if ((Flags & RoundBorderFlags.Right) != 0 || (Flags & RoundBorderFlags.RightTop) != 0)
             {
                 gr.DrawImage(bmpCorner,
                     new Rectangle(Rect.Right - CornerWidth, Rect.Y, CornerWidth, CornerheigHt),
