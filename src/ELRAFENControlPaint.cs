@@ -45,7 +45,7 @@ namespace PrisaVel
         /// The first image darkens by 2 per row. The second starts from the base color plus 128,
         /// capped at 255, and darkens by 3 per row. Any text is centered on both images in
         /// ButtonTextColor, and each image is then passed to GraphicsUtil.RoundCorner with radius 5
-        /// and black.
+        /// and black. The first image, the button, is then drawn onto gr at rect.
         /// </summary>
         public static void Button(Graphics gr, Rectangle rect, Font Font, string Text)
         {
@@ -126,6 +126,7 @@ namespace PrisaVel
             Bitmap bmp3 = new Bitmap(rect.Width, rect.Height);
 
             bmp2 = GraphicsUtil.RoundCorner(bmp2, 5, Color.Black);
+            gr.DrawImage(bmp, rect);
         }
 
         /// <summary>

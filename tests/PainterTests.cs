@@ -76,6 +76,24 @@ namespace PrisaVel.Tests
         }
 
         [Fact]
+        public void ButtonDrawsAGrayGradientWithItsText()
+        {
+            Color before = ELRAFENControlPaint.ButtonTextColor;
+            ELRAFENControlPaint.ButtonTextColor = Red;
+            try
+            {
+                Bitmap bmp = ELRAFENControlPaint.Button(new Size(100, 30), new Font(FontFamily.GenericSansSerif, 12f), "OK");
+                Color top = bmp.GetPixel(10, 1), bottom = bmp.GetPixel(10, 28);
+                Assert.True(top.R == top.G && top.G == top.B && top.R > bottom.R && bottom.R == bottom.B, top + " over " + bottom);
+                Assert.True(Util.Any(bmp, new Rectangle(30, 5, 40, 20), c => c.R > 200 && c.G < 80 && c.B < 80), "text");
+            }
+            finally
+            {
+                ELRAFENControlPaint.ButtonTextColor = before;
+            }
+        }
+
+        [Fact]
         public void RollV3DDrawsTheFirstPictureAboveTheSeamAndTheSecondBelow()
         {
             ELRAFENRollV3D roll = new ELRAFENRollV3D();
