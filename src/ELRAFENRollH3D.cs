@@ -67,7 +67,7 @@ namespace PrisaVel
                         int ymove = (int)(h1st / 2 - h1stline / 2f - h1stlineH * x / 2f);
                         for (int y = 0; y < h1st - 1; y++)
                         {
-                            int nP1st = y * w4_1st + (int)(w1stlineW * x * 4f);
+                            int nP1st = y * w4_1st + (int)(w1stlineW * x) * 4;
                             int nPdraw = (ymove + (int)((float)y * hmove)) * w4_draw + x * 4;
                             pDraw[nPdraw + 0] = pScan1st[nP1st + 0];
                             pDraw[nPdraw + 1] = pScan1st[nP1st + 1];
@@ -82,7 +82,7 @@ namespace PrisaVel
                         int ymove = (int)(h2ndlineH * xx / 2f);
                         for (int y = 0; y < h2nd - 1; y++)
                         {
-                            int nP2nd = y * w4_1st + (int)(w2ndlineW * xx * 4f);
+                            int nP2nd = y * w4_1st + (int)(w2ndlineW * xx) * 4;
                             int nPdraw = (ymove + (int)((float)y * hmove)) * w4_draw + x * 4;
                             pDraw[nPdraw + 0] = pScan2nd[nP2nd + 0];
                             pDraw[nPdraw + 1] = pScan2nd[nP2nd + 1];

@@ -108,6 +108,19 @@ namespace PrisaVel.Tests
         }
 
         [Fact]
+        public void RollH3DFramesHoldOnlyTheTwoPicturesColoursOnBlack()
+        {
+            ELRAFENRollH3D roll = new ELRAFENRollH3D();
+            for (int step = 1; step < 4; step++)
+            {
+                Bitmap frame = roll.Roll(step, 4, Util.Solid(160, 120, Red), Util.Solid(160, 120, Blue));
+                int seam = 160 * step / 4;
+                Assert.True(Util.Same(Red, frame.GetPixel(seam - 2, 60)) && Util.Same(Blue, frame.GetPixel(seam + 1, 60)), "step " + step);
+                Assert.False(Util.Any(frame, new Rectangle(0, 0, 160, 120), c => !Util.Same(c, Red) && !Util.Same(c, Blue) && !Util.Same(c, Black)), "step " + step);
+            }
+        }
+
+        [Fact]
         public void CurtainMovesTheFirstPictureDownThroughTheBodyByStep()
         {
             Bitmap picture = Util.Solid(40, 30, Blue);
