@@ -58,7 +58,6 @@ namespace PrisaVel
 
         protected override void Paint(Graphics gr)
         {
-            ButtonLeft += Mouse.MoveDistance.Width;
             if (ButtonLeft < m_DrawRect.Left) ButtonLeft = m_DrawRect.Left;
             if (ButtonLeft + bmpButton.Width > m_DrawRect.Right) ButtonLeft = m_DrawRect.Right - bmpButton.Width;
 

@@ -66,5 +66,29 @@ namespace PrisaVel.Tests
             Assert.False(slider.Checked);
             Assert.Equal(0, SliderButton(box));
         }
+
+        [Fact]
+        public void SwitchFollowsThePointerSpringsBackOffAndTurnsOnAtTheEnd()
+        {
+            TestBox box = Util.ShownBox(120, 40);
+            ELRAFENOnOff onOff = new ELRAFENOnOff(box);
+            onOff.CheckedChanged += delegate { changes++; };
+            onOff.Draw();
+            Util.Pump(20);
+            Assert.Equal(0, SwitchButton(box));
+
+            box.Drag(30, 20, 14, 2, false);
+            Assert.Equal(14, SwitchButton(box));
+            box.Up(44, 20);
+            Assert.True(Util.Until(() => SwitchButton(box) == 0));
+            for (int i = 0; i < 10; i++) box.Refresh();
+            Assert.Equal(0, SwitchButton(box));
+            Assert.False(onOff.Checked);
+
+            box.Drag(30, 20, 70, 5);
+            Assert.True(Util.Until(() => onOff.Checked));
+            Assert.Equal(60, SwitchButton(box));
+            Assert.Equal(1, changes);
+        }
     }
 }
