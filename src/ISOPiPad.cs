@@ -598,17 +598,11 @@ namespace PrisaVel
             CurrentY += CurtainStep;
             if ((CurrentY < -bmpBack.Height) | (CurrentY >= bmpBack.Height))
             {
-               if (CurrentY > 0)
-               {
-                  m_PicBox.Image = GraphicsUtil.RoundCorner(bmpNew, 15, m_BackColor);
-               }
-               else
-               {
-                  m_PicBox.Image = GraphicsUtil.RoundCorner(bmpIn, 15, m_BackColor);
-               }
+               m_PicBox.Image = bmpBack;
                CurrentPage = m_NewPage;
                timerRoll.Stop();
                InSwap = false;
+               Draw();
             }
             else
             {
@@ -645,14 +639,16 @@ namespace PrisaVel
          Graphics gIn = System.Drawing.Graphics.FromImage(bmpIn);
          bmpNew = new Bitmap(bmpBack);
          Graphics gNew = System.Drawing.Graphics.FromImage(bmpNew);
-         gNew.Clear(Color.Coral);
-         Draw(gIn, CurrentPage);
          if (CurrentPage < NewPage)
          {
+            Draw(gIn, CurrentPage);
+            Draw(gNew, NewPage);
             CurtainStep = 8; bmpBody = new Bitmap(bmpIn);
          }
          else
          {
+            Draw(gIn, NewPage);
+            Draw(gNew, CurrentPage);
             CurtainStep = -8; bmpBody = new Bitmap(bmpNew);
          }
          CurrentY = 0;

@@ -170,5 +170,21 @@ namespace PrisaVel.Tests
             pad.Roll(0);
             Assert.True(Ends(0, back));
         }
+
+        [Fact]
+        public void CurtainTurnsToThePageOverTheBackgroundAndADragShowsOnlyTheMovingPages()
+        {
+            MakePad();
+            Image back = box.Image;
+            pad.Curtain(1);
+            Assert.True(Ends(1, back));
+            box.Drag(250, 200, -30, 5, false);
+            Assert.True(Util.Same(Back, box.Shot().GetPixel(40, 50)), "no frozen copy of the page");
+            box.Up(220, 200);
+            Assert.True(Util.Until(() => Shows(1)));
+
+            pad.Curtain(0);
+            Assert.True(Ends(0, back));
+        }
     }
 }
