@@ -144,8 +144,8 @@ namespace PrisaVel.Tests
             pad.Click += delegate (PadItem pi, int page) { clicks.Add(pi.Name + "@" + page); };
             pad.Contain += delegate (PadItem pi, int page) { contains.Add(pi.Name + "@" + page); };
 
-            box.Move(100, 50);
-            box.Move(100, 150);
+            box.MoveTo(100, 50);
+            box.MoveTo(100, 150);
             Assert.Equal(new[] { "Item1@0" }, contains);
 
             box.Down(160, 50);

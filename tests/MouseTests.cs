@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
@@ -13,6 +14,18 @@ namespace PrisaVel.Tests
             return new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
         }
 
+        static void AssertTicksBetweenStartAndStop(Action<EventHandler> subscribe, Action start, Action stop)
+        {
+            int ticks = 0;
+            subscribe(delegate { ticks++; });
+            start();
+            Assert.True(Util.Until(() => ticks >= 2));
+            stop();
+            int stopped = ticks;
+            Util.Pump(100);
+            Assert.Equal(stopped, ticks);
+        }
+
         [Fact]
         public void CapturePassesEventsOnAndRecordsPressDragAndReleaseTime()
         {
@@ -25,8 +38,8 @@ namespace PrisaVel.Tests
 
             box.Down(50, 40);
             Assert.True(mouse.IsDown);
-            box.Move(60, 45);
-            box.Move(72, 41);
+            box.MoveTo(60, 45);
+            box.MoveTo(72, 41);
             Thread.Sleep(30);
             box.Up(72, 41);
 
@@ -54,7 +67,7 @@ namespace PrisaVel.Tests
             mouse.MouseWheel += (s, e) => wheels.Add(e.X + "," + e.Y + "," + e.Delta + (s == form ? " form" : ""));
 
             form.Wheel(130, 90, 120);
-            box.Move(20, 20);
+            box.MoveTo(20, 20);
             form.Wheel(130, 90, 120);
             form.Wheel(10, 10, 120);
 
@@ -65,14 +78,7 @@ namespace PrisaVel.Tests
         public void CaptureTicksBetweenStartAndStop()
         {
             ELRAFENMouseCapture mouse = new ELRAFENMouseCapture(Util.ShownBox(20, 20));
-            int ticks = 0;
-            mouse.Tick += delegate { ticks++; };
-            mouse.Start();
-            Assert.True(Util.Until(() => ticks >= 2));
-            mouse.Stop();
-            int stopped = ticks;
-            Util.Pump(100);
-            Assert.Equal(stopped, ticks);
+            AssertTicksBetweenStartAndStop(h => mouse.Tick += h, mouse.Start, mouse.Stop);
         }
 
         [Fact]
@@ -92,14 +98,7 @@ namespace PrisaVel.Tests
             Assert.Equal(new Size(12, -4), mouse.MoveSize);
             Assert.InRange(mouse.ElpTime(), 25, 5000);
 
-            int ticks = 0;
-            mouse.Tick += delegate { ticks++; };
-            mouse.Start();
-            Assert.True(Util.Until(() => ticks >= 2));
-            mouse.Stop();
-            int stopped = ticks;
-            Util.Pump(100);
-            Assert.Equal(stopped, ticks);
+            AssertTicksBetweenStartAndStop(h => mouse.Tick += h, mouse.Start, mouse.Stop);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace PrisaVel.Tests
     public class TestBox : PictureBox
     {
         public void Down(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
-        public void Move(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0)); }
+        public void MoveTo(int x, int y) { OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, x, y, 0)); }
         public void Up(int x, int y) { OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
 
         /// <summary>Drags from (x, y) by dx in steps of step pixels, repainting between steps.</summary>
@@ -24,7 +24,7 @@ namespace PrisaVel.Tests
             while (moved != dx)
             {
                 moved += Math.Sign(dx) * Math.Min(step, Math.Abs(dx - moved));
-                Move(x + moved, y);
+                MoveTo(x + moved, y);
                 Util.Pump(5);
             }
             if (release) Up(x + dx, y);
