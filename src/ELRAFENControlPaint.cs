@@ -26,6 +26,7 @@ namespace PrisaVel
         {
             Graphics gr = Graphics.FromImage(bmp);
             Button(gr, rect, Font, Text);
+            gr.Dispose();
         }
 
         /// <summary>
@@ -37,6 +38,7 @@ namespace PrisaVel
             Bitmap bmp = new Bitmap(size.Width,size.Height);
             Graphics gr = Graphics.FromImage(bmp);
             Button(gr, new Rectangle(0, 0, size.Width, size.Height), Font, Text);
+            gr.Dispose();
             return bmp;
         }
 
@@ -79,12 +81,14 @@ namespace PrisaVel
             for (int i = 0; i < rect.Height; i++)
             {
                 Color c1 = Color.FromArgb(R,G,B);
+                Pen pen1 = new Pen(c1);
                 gr1.DrawLine(
-                    new Pen(c1),
+                    pen1,
                     0,
                     i,
                     bmp.Width,
                     i);
+                pen1.Dispose();
 
                 // Darkens by 2 per row and clamps at 0. Row 10 is 235, and from row 128 on the
                 // line is black.
@@ -93,12 +97,14 @@ namespace PrisaVel
                 B = ((B-2) < 0) ? 0 : (B-2);
 
                 Color c2 = Color.FromArgb(RGB, RGG, RGB1);
+                Pen pen2 = new Pen(c2);
                 gr2.DrawLine(
-                    new Pen(c2),
+                    pen2,
                     0,
                     i,
                     bmp.Width,
                     i);
+                pen2.Dispose();
 
                 // Darkens by 3 per row and clamps at 0. Row 10 is 225, and from row 85 on the line
                 // is black.
@@ -110,16 +116,18 @@ namespace PrisaVel
             if (Text.Length > 0)
             {
                 // The text must go over the gradient, so this has to follow the row loop.
+                Brush brText = new SolidBrush(ButtonTextColor);
                 gr1.DrawString(Text,
                     Font,
-                    new SolidBrush(ButtonTextColor),
+                    brText,
                     new RectangleF(0, 0, bmp.Width, rect.Height),
                     sf);
                 gr2.DrawString(Text,
                     Font,
-                    new SolidBrush(ButtonTextColor),
+                    brText,
                     new RectangleF(0, 0, bmp.Width, rect.Height),
                     sf);
+                brText.Dispose();
             }           
 
             bmp = GraphicsUtil.RoundCorner(bmp, 5, Color.Black);
@@ -127,6 +135,7 @@ namespace PrisaVel
 
             bmp2 = GraphicsUtil.RoundCorner(bmp2, 5, Color.Black);
             gr.DrawImage(bmp, rect);
+            sf.Dispose(); gr1.Dispose(); gr2.Dispose(); bmp.Dispose(); bmp2.Dispose(); bmp3.Dispose();
         }
 
         /// <summary>
@@ -140,6 +149,7 @@ namespace PrisaVel
             Graphics gr = Graphics.FromImage(bmp);
 
             Label(Text, gr, new Rectangle(0, 0, picBox.Width, picBox.Height), picBox.Font, ForeColor, BackColor, BorderColor, TextAlign, RoundBorderFlags.None);
+            gr.Dispose();
 
             picBox.Image = bmp;
 
@@ -154,6 +164,7 @@ namespace PrisaVel
             Bitmap bmp = new Bitmap(Size.Width, Size.Height);
             Graphics gr = Graphics.FromImage(bmp);
             Label(Text, gr, new Rectangle(0, 0, Size.Width, Size.Height), Font, ForeColor, BackColor, BorderColor, TextAlign, RoundBorderFlags.None);
+            gr.Dispose();
 
             return bmp;
         }
@@ -166,14 +177,15 @@ namespace PrisaVel
         {
             Graphics gr = Graphics.FromImage(bmp);
             Label(Text, gr, Rect, Font, ForeColor, BackColor, BorderColor, TextAlign, RoundBorderFlags.None);
+            gr.Dispose();
         }
 
         public static void Label(string Text, Graphics gr, Rectangle Rect, Font Font, Color ForeColor, Color BackColor, Color BorderColor, ContentAlignment TextAlign, RoundBorderFlags Flags)
         {          
-            gr.FillRectangle(new SolidBrush(BackColor), Rect);
+            using (Brush brBack = new SolidBrush(BackColor)) gr.FillRectangle(brBack, Rect);
             // Width and height are reduced by 1 because DrawRectangle covers one pixel more than
             // its size. A 100x30 rect at the origin is outlined on x 0..99 and y 0..29.
-            gr.DrawRectangle(new Pen(BorderColor), new Rectangle(Rect.Left,Rect.Top,Rect.Width-1,Rect.Height-1));
+            using (Pen penBorder = new Pen(BorderColor)) gr.DrawRectangle(penBorder, new Rectangle(Rect.Left,Rect.Top,Rect.Width-1,Rect.Height-1));
 
             StringFormat sf = new StringFormat();
             // The Left/Center/Right part of TextAlign sets Alignment to Near/Center/Far, and the
@@ -220,7 +232,8 @@ namespace PrisaVel
             }
 
             // Text is laid out inside Rect, so it wraps at Rect's width.
-            gr.DrawString(Text, Font, new SolidBrush(ForeColor), Rect, sf);
+            using (Brush brText = new SolidBrush(ForeColor)) gr.DrawString(Text, Font, brText, Rect, sf);
+            sf.Dispose();
            
         }
 
@@ -307,6 +320,7 @@ namespace PrisaVel
                     new Rectangle(Rect.Right - CornerWidth, Rect.Bottom - CornerheigHt, CornerWidth, CornerheigHt),
                     new Rectangle(CornerWidth, CornerheigHt, CornerWidth, CornerheigHt), GraphicsUnit.Pixel);
             }
+            penBorder.Dispose(); brBack.Dispose(); grCorner.Dispose(); bmpCorner.Dispose();
         }
     }
 }

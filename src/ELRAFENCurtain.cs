@@ -34,6 +34,7 @@ namespace PrisaVel
         {
             Graphics gr = Graphics.FromImage(bmpBody);
             gr.DrawImage(bmp1, 0, CurrentY);
+            gr.Dispose();
 
             int widt1 = bmp1.Width;
             int height1 = bmp1.Height;
@@ -45,7 +46,7 @@ namespace PrisaVel
             BitmapData bmdata11 = bmp1.LockBits(new Rectangle(0, 0, widt1, height1), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             byte* scan01 = (byte*)bmdata11.Scan0.ToPointer();
 
-            BitmapData bmdata12 = bmp2.LockBits(new Rectangle(0, 0, widt1, height1), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            BitmapData bmdata12 = bmp2.LockBits(new Rectangle(0, 0, bmp2.Width, bmp2.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             byte* scan02 = (byte*)bmdata12.Scan0.ToPointer();
 
             int wid = bmpBody.Width;
@@ -66,7 +67,8 @@ namespace PrisaVel
                     int pos = nPadding - y * stride + x * 4;
                     // Rows past bmp1's end are not copied. With CurrentY 250 and bmp1 300 high,
                     // only y 0 to 49 are copied, and the other rows keep what DrawImage drew.
-                    if (CurrentY >= 0 && CurrentY + y < height1)
+                    // Columns past bmp1's width are not copied either.
+                    if (CurrentY >= 0 && CurrentY + y < height1 && x < widt1)
                     {
                         int pos1 = nPadding1 - (CurrentY + y) * stride1 + x * 4;
 

@@ -22,6 +22,7 @@ namespace PrisaVel
             sf.Alignment = StringAlignment.Center;
             sf.LineAlignment = StringAlignment.Center;
 
+            bmpBody.Dispose();
             bmpBody = new Bitmap(m_DrawRect.Width * 2 - bmpButton.Width, m_DrawRect.Height);
             Graphics gr = Graphics.FromImage(bmpBody);
 
@@ -34,24 +35,25 @@ namespace PrisaVel
             int BlueRise = (255 - m_DrawRect.Height * cng);
             for (int x = 0; x < m_DrawRect.Height; x++)
             {
-                Color Color = Color.FromArgb(ColorChange, Counter, BlueRise);
-                gr.DrawLine(new Pen(Color), 0, x, m_DrawRect.Width - bmpButton.Width / 2, x);
+                Color Color = Color.FromArgb(ColorChange, Counter, BlueRise < 0 ? 0 : BlueRise);
+                using (Pen pen = new Pen(Color)) gr.DrawLine(pen, 0, x, m_DrawRect.Width - bmpButton.Width / 2, x);
 
                 ColorChange = ColorChange + cng > 255 ? 255 : ColorChange + cng;
                 Counter = Counter + cng > 255 ? 255 : Counter + cng;
                 BlueRise = BlueRise + cng > 255 ? 255 : BlueRise + cng;
 
                 Color Color2 = Color.FromArgb(R, G, B);
-                gr.DrawLine(new Pen(Color2), m_DrawRect.Width - bmpButton.Width / 2, x, bmpBody.Width, x);
+                using (Pen pen = new Pen(Color2)) gr.DrawLine(pen, m_DrawRect.Width - bmpButton.Width / 2, x, bmpBody.Width, x);
                 R = R + cng > 255 ? 255 : R + cng;
                 G = G + cng > 255 ? 255 : G + cng;
                 B = B + cng > 255 ? 255 : B + cng;
             }
 
-            gr.DrawString(m_CaptionLeft, m_TextFont, new SolidBrush(m_TextColor), new RectangleF(0, 0, m_DrawRect.Width - bmpButton.Width, m_DrawRect.Height), sf);
+            using (Brush brText = new SolidBrush(m_TextColor)) gr.DrawString(m_CaptionLeft, m_TextFont, brText, new RectangleF(0, 0, m_DrawRect.Width - bmpButton.Width, m_DrawRect.Height), sf);
             gr.DrawString(m_CaptionRight, m_TextFont, Brushes.Gray, new RectangleF(m_DrawRect.Width, 0, m_DrawRect.Width - bmpButton.Width, m_DrawRect.Height), sf);
 
             gr.DrawImage(bmpButton, m_DrawRect.Width - bmpButton.Width, 0);
+            gr.Dispose(); sf.Dispose();
 
             bmpBody = GraphicsUtil.RoundCorner(bmpBody, 5, Color.Black);
         }

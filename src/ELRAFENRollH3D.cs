@@ -20,7 +20,7 @@ namespace PrisaVel
             bmp1st = Bitmap1st;
             bmp2nd = Bitmap2nd;
 
-            if (bmpDraw == null)
+            if (bmpDraw == null || bmpDraw.Size != bmp1st.Size)
             {
                 bmpDraw = new Bitmap(bmp1st.Width, bmp1st.Height);
                 grDraw = Graphics.FromImage(bmpDraw);
@@ -49,8 +49,9 @@ namespace PrisaVel
 
             grDraw.Clear(Color.Black);
 
-            BitmapData B1 = bmp1st.LockBits(new Rectangle(0, 0, w1st, h1st), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            //2つ目の画像を先にロックする。フレームより高さが足りなければ、どの画像もロックしないうちに例外となる
             BitmapData B2 = bmp2nd.LockBits(new Rectangle(0, 0, w2nd, h2nd), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            BitmapData B1 = bmp1st.LockBits(new Rectangle(0, 0, w1st, h1st), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
             BitmapData BD = bmpDraw.LockBits(new Rectangle(0, 0, wdraw, bmpDraw.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
 
             try

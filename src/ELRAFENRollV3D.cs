@@ -3,8 +3,9 @@
  * band of the frame and the second into the bottom band, and each row is narrowed toward the outer
  * edge to suggest perspective. step/count sets progress: the seam between the bands lies at output
  * height times step/count. The output bitmap is created on the first call with the first image's
- * size and reused, so every call returns the same instance and overwrites its pixels. Pixels are
- * copied through unsafe pointers into buffers locked as 32-bit ARGB.
+ * size, and again whenever that size changes; otherwise it is reused, so calls return the same
+ * instance and overwrite its pixels. Pixels are copied through unsafe pointers into buffers locked
+ * as 32-bit ARGB.
  */
 using System;
 using System.Drawing;
@@ -19,8 +20,8 @@ namespace PrisaVel
         internal Bitmap bmp2nd;
 
         /// <summary>
-        /// Created once and reused, so images passed in later calls are drawn into a frame of the
-        /// first call's size.
+        /// Created on the first call and again when the first image's size changes, so each frame
+        /// has the size of the first image passed with it.
         /// </summary>
         private Bitmap bmpDraw;
         private Graphics grDraw;
@@ -40,7 +41,7 @@ namespace PrisaVel
             this.bmp1st = Bitmap1st;
             this.bmp2nd = Bitmap2nd;
 
-            if (this.bmpDraw == null)
+            if (this.bmpDraw == null || this.bmpDraw.Size != this.bmp1st.Size)
             {
                 this.bmpDraw = new Bitmap(this.bmp1st.Width, this.bmp1st.Height);
                 this.grDraw = Graphics.FromImage(this.bmpDraw);
@@ -104,11 +105,13 @@ namespace PrisaVel
             // Pixels that no scaled row reaches keep this black fill.
             this.grDraw.Clear(Color.Black);
 
-            bmpData1st = this.bmp1st.LockBits(new Rectangle(0, 0, this.bmp1st.Width, this.bmp1st.Height),
+            // The second image is locked first, so one shorter than the frame is refused before
+            // any image is locked.
+            bmpData2nd = this.bmp2nd.LockBits(new Rectangle(0, 0, this.bmp2nd.Width, bmp2H),
                 ImageLockMode.ReadOnly,
                 PixelFormat.Format32bppArgb);
 
-            bmpData2nd = this.bmp2nd.LockBits(new Rectangle(0, 0, this.bmp2nd.Width, bmp2H),
+            bmpData1st = this.bmp1st.LockBits(new Rectangle(0, 0, this.bmp1st.Width, this.bmp1st.Height),
                 ImageLockMode.ReadOnly,
                 PixelFormat.Format32bppArgb);
 

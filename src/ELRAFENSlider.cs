@@ -84,7 +84,7 @@ namespace PrisaVel
         public Color PictureBackColor
         {
             get { return m_PictureBackColor; }
-            set { m_PictureBackColor = value; }
+            set { m_PictureBackColor = value; m_PicBox.BackColor = value; }
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace PrisaVel
                 {
                     if (value == true)
                     {
-                        Mouse.Step = (m_DrawRect.Width - bmpButton.Width - ButtonLeft) / 5;
+                        Mouse.Step = Math.Max(1, (m_DrawRect.Width - bmpButton.Width - ButtonLeft) / 5);
                     }
                     else
                     {
@@ -230,7 +230,7 @@ namespace PrisaVel
         {
             if (ButtonLeft >= (m_DrawRect.Width - bmpButton.Width) * m_StateChangeRate)
             {
-                Mouse.Step = (m_DrawRect.Width - bmpButton.Width - ButtonLeft) / 5;
+                Mouse.Step = Math.Max(1, (m_DrawRect.Width - bmpButton.Width - ButtonLeft) / 5);
             }
             else
             {
@@ -292,14 +292,16 @@ namespace PrisaVel
             for (int x = 0; x < m_DrawRect.Height; x++)
             {
                 Color Color = Color.FromArgb(R, G, B);
-                gr.DrawLine(new Pen(Color), 0, x, m_DrawRect.Width, x);
+                using (Pen pen = new Pen(Color)) gr.DrawLine(pen, 0, x, m_DrawRect.Width, x);
                 R = R + cng > 255 ? 255 : R + cng;
                 G = G + cng > 255 ? 255 : G + cng;
                 B = B + cng > 255 ? 255 : B + cng;
             }
 
-            if (!IsOnOff && m_CaptionLeft.Length > 0) gr.DrawString(m_CaptionLeft, m_TextFont, new SolidBrush(m_TextColor), new RectangleF(0, 0, bmpButton.Width, m_DrawRect.Height), sf);
-            if (!IsOnOff && m_CaptionRight.Length > 0) gr.DrawString(m_CaptionRight, m_TextFont, new SolidBrush(m_TextColor), new RectangleF(bmpButton.Width, 0, m_DrawRect.Width - bmpButton.Width, m_DrawRect.Height), sf);
+            Brush brText = new SolidBrush(m_TextColor);
+            if (!IsOnOff && m_CaptionLeft.Length > 0) gr.DrawString(m_CaptionLeft, m_TextFont, brText, new RectangleF(0, 0, bmpButton.Width, m_DrawRect.Height), sf);
+            if (!IsOnOff && m_CaptionRight.Length > 0) gr.DrawString(m_CaptionRight, m_TextFont, brText, new RectangleF(bmpButton.Width, 0, m_DrawRect.Width - bmpButton.Width, m_DrawRect.Height), sf);
+            brText.Dispose(); gr.Dispose(); sf.Dispose();
 
             bmpBody = GraphicsUtil.RoundCorner(bmpBody, 5, Color.Black);
             m_PicBox.Image = bmpBody;
@@ -311,6 +313,8 @@ namespace PrisaVel
             sf.Alignment = StringAlignment.Center;
             sf.LineAlignment = StringAlignment.Center;
 
+            //	前回のビットマップを解放（ボディはピクチャボックスの画像で、DrawButtonが直後に置き換える）
+            if (bmpButton != null) { bmpButton.Dispose(); bmpButtonPushed.Dispose(); bmpBody.Dispose(); }
             //	通常時
             bmpButton = new Bitmap((int)(m_DrawRect.Width * m_ButtonWideRate), m_DrawRect.Height);
             Graphics gr = Graphics.FromImage(bmpButton);
@@ -326,22 +330,25 @@ namespace PrisaVel
             for (int x = 0; x < m_DrawRect.Height; x++)
             {
                 Color LineColor = Color.FromArgb(R, G, B);
-                gr.DrawLine(new Pen(LineColor), 0, x, bmpButton.Width, x);
+                using (Pen pen = new Pen(LineColor)) gr.DrawLine(pen, 0, x, bmpButton.Width, x);
                 R = R - 2 < 0 ? 0 : R - 2;
                 G = G - 2 < 0 ? 0 : G - 2;
                 B = B - 2 < 0 ? 0 : B - 2;
 
                 Color Color2 = Color.FromArgb(R2, G2, B2);
-                grPushed.DrawLine(new Pen(Color2), 0, x, bmpButton.Width, x);
+                using (Pen pen = new Pen(Color2)) grPushed.DrawLine(pen, 0, x, bmpButton.Width, x);
                 R2 = R2 - 3 < 0 ? 0 : R2 - 3;
                 G2 = G2 - 3 < 0 ? 0 : G2 - 3;
                 B2 = B2 - 3 < 0 ? 0 : B2 - 3;
             }
             if (m_CaptionButton.Length > 0)
             {
-                gr.DrawString(m_CaptionButton, m_TextFont, new SolidBrush(m_TextColor), new RectangleF(0, 0, bmpButton.Width, m_DrawRect.Height), sf);
-                grPushed.DrawString(m_CaptionButton, m_TextFont, new SolidBrush(m_TextColor), new RectangleF(0, 0, bmpButton.Width, m_DrawRect.Height), sf);
+                Brush brText = new SolidBrush(m_TextColor);
+                gr.DrawString(m_CaptionButton, m_TextFont, brText, new RectangleF(0, 0, bmpButton.Width, m_DrawRect.Height), sf);
+                grPushed.DrawString(m_CaptionButton, m_TextFont, brText, new RectangleF(0, 0, bmpButton.Width, m_DrawRect.Height), sf);
+                brText.Dispose();
             }
+            gr.Dispose(); grPushed.Dispose(); sf.Dispose();
 
             bmpButton = GraphicsUtil.RoundCorner(bmpButton, 5, Color.Black);
 
@@ -384,6 +391,7 @@ namespace PrisaVel
             {
                 gr.DrawString(m_CaptionRight, m_TextFont, new SolidBrush(m_TextColor), new RectangleF(ButtonLeft + bmpButton.Width, 0, m_DrawRect.Width - bmpButton.Width, m_DrawRect.Height), sf);
             }
+            sf.Dispose();
         }
     }
 }

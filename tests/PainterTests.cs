@@ -93,6 +93,23 @@ namespace PrisaVel.Tests
             }
         }
 
+        /// <summary>
+        /// A second picture shorter than the frame is refused and leaves the first one unlocked; a
+        /// first picture of another size gets a frame of its own size.
+        /// </summary>
+        static void RollFollowsTheFirstPicturesSize(Func<int, int, Bitmap, Bitmap, Bitmap> roll)
+        {
+            Bitmap first = Util.Solid(160, 120, Red);
+            Assert.Throws<ArgumentException>(() => roll(2, 4, first, Util.Solid(160, 60, Blue)));
+            foreach (Bitmap picture in new[] { Util.Solid(200, 150, Red), first })
+            {
+                Bitmap frame = roll(2, 4, picture, Util.Solid(picture.Width, picture.Height, Blue));
+                Assert.Equal(picture.Size, frame.Size);
+                Assert.True(Util.Same(Red, frame.GetPixel(picture.Width / 4, picture.Height / 4)), "first " + picture.Size);
+                Assert.True(Util.Same(Blue, frame.GetPixel(picture.Width * 3 / 4, picture.Height * 3 / 4)), "second " + picture.Size);
+            }
+        }
+
         [Fact]
         public void RollV3DDrawsTheFirstPictureAboveTheSeamAndTheSecondBelow()
         {
@@ -105,6 +122,7 @@ namespace PrisaVel.Tests
                 Assert.True(Util.Same(Blue, frame.GetPixel(80, seam + 1)) && Util.Same(Blue, frame.GetPixel(80, 117)), "step " + step);
                 Assert.True(Util.Same(Black, frame.GetPixel(1, step == 1 ? 1 : 117)), "the far edge is narrower");
             }
+            RollFollowsTheFirstPicturesSize(roll.Roll);
         }
 
         [Fact]
@@ -118,6 +136,7 @@ namespace PrisaVel.Tests
                 Assert.True(Util.Same(Red, frame.GetPixel(seam - 2, 60)) && Util.Same(Blue, frame.GetPixel(seam + 1, 60)), "step " + step);
                 Assert.False(Util.Any(frame, new Rectangle(0, 0, 160, 120), c => !Util.Same(c, Red) && !Util.Same(c, Blue) && !Util.Same(c, Black)), "step " + step);
             }
+            RollFollowsTheFirstPicturesSize(roll.Roll);
         }
 
         [Fact]
@@ -134,6 +153,11 @@ namespace PrisaVel.Tests
             curtain.Curtain();
             Assert.True(Util.Same(Red, body.GetPixel(5, 10)) && Util.Same(Blue, body.GetPixel(6, 10)));
             Assert.Equal(20, curtain.CurrentY);
+
+            Bitmap wide = Util.Solid(50, 30, Color.White);
+            new ELRAFENCurtain(wide, picture, Util.Solid(40, 30, Color.Green)).Curtain();
+            Assert.True(Util.Same(Blue, wide.GetPixel(39, 10)) && Util.Same(Color.White, wide.GetPixel(45, 10)), "a wider body keeps its own right side");
+            Assert.Same(body, new ELRAFENCurtain(body, picture, Util.Solid(10, 10, Color.Green)).Curtain());
         }
 
         [Fact]

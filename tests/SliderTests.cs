@@ -47,6 +47,13 @@ namespace PrisaVel.Tests
             Assert.True(Util.Until(() => slider.Checked));
             Assert.Equal(1, changes);
             Assert.Equal(72, SliderButton(box));
+
+            // A quick nudge that leaves the button 3 pixels short of the end: it slides back to the end.
+            box.Down(90, 15);
+            box.MoveTo(87, 15);
+            box.Up(87, 15);
+            Assert.True(Util.Until(() => SliderButton(box) == 72));
+            Assert.True(slider.Checked);
         }
 
         [Fact]
@@ -89,6 +96,9 @@ namespace PrisaVel.Tests
             Assert.True(Util.Until(() => onOff.Checked));
             Assert.Equal(60, SwitchButton(box));
             Assert.Equal(1, changes);
+
+            // A switch taller than 127 pixels draws its blue gradient from black.
+            new ELRAFENOnOff(Util.ShownBox(120, 140)).Draw();
         }
     }
 }
