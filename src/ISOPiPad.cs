@@ -95,6 +95,7 @@ namespace PrisaVel
             bmpBack = new Bitmap(m_PicBox.Width, m_PicBox.Height);
             System.Drawing.Graphics gr = System.Drawing.Graphics.FromImage(bmpBack);
             gr.DrawImage(value, new Rectangle(0, 0, bmpBack.Width, bmpBack.Height));
+            gr.Dispose();
             bmpBack = GraphicsUtil.RoundCorner(bmpBack, 15, Color.Azure);
             m_PicBox.Image = bmpBack;
          }
@@ -109,7 +110,7 @@ namespace PrisaVel
          set
          {
             m_BackImagePath = value;
-            BackgloundImage = new Bitmap(m_BackImagePath);
+            using (Bitmap bmp = new Bitmap(m_BackImagePath)) BackgloundImage = bmp;
          }
       }
 
@@ -207,6 +208,7 @@ namespace PrisaVel
             else
             {
                DrawLeft += e.X - cx;
+               cx = e.X;
             }
             SelectedWait = 0;
             if (timerSelect.Enabled)
@@ -309,7 +311,7 @@ namespace PrisaVel
                break;
             }
          }
-         if (pg == null) pg = m_Page[0]; //目次ページに追加
+         if (pg == null) { AddItem(m_Page[0].MemberID, pi); return; } //目次ページ（のメンバーの最後のページ）に追加
          if (pg.Items.Count >= PageMaxItem)
          {
             PadPage pn = new PadPage();
@@ -408,8 +410,10 @@ namespace PrisaVel
                r4 = new Rectangle(r4.Left - m_Distance.Width / 2, r4.Top + r4.Height,
                   r4.Width + m_Distance.Width, r4.Height + m_Distance.Height);
                gr.DrawString(pi.Name, f1, brTitle, r4, sf);
+               if (f1 != fntTitle) f1.Dispose();
             }
             gr.DrawString(pg.Name, fntTitle, brTitle, new Rectangle(0, 4, m_DrawRect.Width, 20), sf);
+            sf.Dispose();
          }
       }
 
@@ -468,6 +472,7 @@ namespace PrisaVel
                   }
                }
             }
+            sf.Dispose();
          }
       }
 
@@ -495,6 +500,7 @@ namespace PrisaVel
             Draw(gIn, NewPage);
             Draw(gNew, CurrentPage);
          }
+         gIn.Dispose(); gNew.Dispose();
          InSwap = true;
          timerRoll.Interval = 10;
          timerRoll.Start();
@@ -504,6 +510,7 @@ namespace PrisaVel
       {
          System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmpBody);
          g.Clear(Color.Black);
+         g.Dispose();
          int CW = bmpIn.Width, CH = bmpIn.Height, CL = CW * 4;
          int CMax = CL * (CH - 1);
          System.Drawing.Imaging.BitmapData bmpDataIn = bmpIn.LockBits(new Rectangle(0, 0, CW, CH), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
@@ -536,7 +543,7 @@ namespace PrisaVel
             float hNew = CH - CNew * 2;
             float rate_new = hNew / CH;
 
-            int x_New = CW - (int)(p_New * (CW - x));
+            int x_New = CW - 1 - (int)(p_New * (CW - 1 - x));
             for (int y = 0; y < CH; y++)
             {
                int y_In,y_New;
@@ -612,12 +619,14 @@ namespace PrisaVel
                   {
                      System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmpBody);
                      g.DrawImage(bmpNew, 0, bmpNew.Height - CurrentY);
+                     g.Dispose();
                      m_PicBox.Image = GraphicsUtil.RoundCorner(bmpBody, 15, m_BackColor);
                   }
                   else
                   {
                      System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmpBody);
                      g.DrawImage(bmpIn, new Rectangle(0, 0, bmpNew.Width, -CurrentY), new Rectangle(0, bmpNew.Height + CurrentY, bmpNew.Width, -CurrentY),  GraphicsUnit.Pixel);
+                     g.Dispose();
                      m_PicBox.Image = GraphicsUtil.RoundCorner(bmpBody, 15, m_BackColor);
                   }
                }
@@ -651,6 +660,7 @@ namespace PrisaVel
             Draw(gNew, CurrentPage);
             CurtainStep = -8; bmpBody = new Bitmap(bmpNew);
          }
+         gIn.Dispose(); gNew.Dispose();
          CurrentY = 0;
          InSwap = true;
          timerRoll.Interval = 10;

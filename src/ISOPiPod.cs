@@ -75,6 +75,7 @@ namespace PrisaVel
         {
             Bitmap bmp = new Bitmap(FullPath);
             ImageItem i = AddImage(bmp);
+            bmp.Dispose();
             i.FullPath = FullPath;
             i.Caption = Caption;
             i.DataRow = dr;
@@ -91,6 +92,7 @@ namespace PrisaVel
 
             int Height = 50;
             gr.DrawImage(bmp, new Rectangle(0, 0, i.Bitmap.Width, i.Bitmap.Height - Height));
+            gr.Dispose();
             float Rate = 192;
 
             float WakeRate = (((float)192) / Height);
@@ -247,9 +249,10 @@ namespace PrisaVel
 
             Size s = ((PictureBox)sender).Size;
 
-            if (bmpImage.Width < s.Width)
+            if (bmpImage.Width < s.Width || bmpImage.Height < s.Height)
             {
                 bmpImage = new Bitmap(s.Width, s.Height);
+                m_gr.Dispose();
                 m_gr = Graphics.FromImage(bmpImage);
 
                 Console.WriteLine(((PictureBox)sender).Name + " S " + ((PictureBox)sender).Size.Width);
@@ -312,6 +315,12 @@ namespace PrisaVel
 
         public void DrawLikeiPod()
         {
+            //画像がなければ描かず、4枚に満たなければ最後の画像から始める
+            if (Items.Count == 0)
+                return;
+            if (CurrentIndex >= Items.Count)
+                CurrentIndex = Items.Count - 1;
+
             if (CurrentIndex <= 0 && CurrentNext < 0)
                 return;
 
@@ -514,7 +523,7 @@ namespace PrisaVel
                                 //上→上
                                 try
                                 {
-                                    if (ZY >= 0 && ZY <w)
+                                    if (ZY >= 0 && ZY <w && yz < x)
                                     {
                                         srcptr[ToIndex] = mergeptr[FromIndex];
                                         srcptr[ToIndex + 1] = mergeptr[FromIndex + 1];
@@ -563,9 +572,12 @@ namespace PrisaVel
             StringFormat sf = new StringFormat();
             sf.Alignment = StringAlignment.Center;
             sf.LineAlignment = StringAlignment.Center;
-            m_gr.DrawString(Text, new Font("MS UI Gothic", 11.5f),
-                                         new SolidBrush(Color.FromArgb(255, (int)(PreCol), (int)(PreCol), (int)(PreCol))),
+            Font fntText = new Font("MS UI Gothic", 11.5f);
+            Brush brText = new SolidBrush(Color.FromArgb(255, (int)(PreCol), (int)(PreCol), (int)(PreCol)));
+            m_gr.DrawString(Text, fntText,
+                                         brText,
                                          new RectangleF(0, m_DrawRect.Height-70, m_DrawRect.Width, 80), sf);
+            fntText.Dispose(); brText.Dispose(); sf.Dispose();
  
            Count++;
             DrawCount++;

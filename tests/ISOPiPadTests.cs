@@ -64,13 +64,17 @@ namespace PrisaVel.Tests
             pad.AddItem("a", a2);
             pad.AddItem("a", a3);
             pad.AddItem("b", b1);
+            PadItem unknown2 = new PadItem(), unknown3 = new PadItem();
+            pad.AddItem("nobody", unknown2);
+            pad.AddItem("nobody", unknown3);
 
-            Assert.Equal(3, pad.Pages.Count);
+            Assert.Equal(4, pad.Pages.Count);
             Assert.Equal(new[] { unknown, a1 }, pad.Pages[0].Items);
             Assert.Equal(new[] { a2, a3 }, pad.Pages[1].Items);
             Assert.Equal("a", pad.Pages[1].MemberID);
             Assert.Equal("A", pad.Pages[1].Name);
-            Assert.Equal(new[] { b1 }, pad.Pages[2].Items);
+            Assert.Equal(new[] { unknown2, unknown3 }, pad.Pages[2].Items);
+            Assert.Equal(new[] { b1 }, pad.Pages[3].Items);
         }
 
         [Fact]
@@ -114,6 +118,14 @@ namespace PrisaVel.Tests
             box.Drag(100, 200, 150, 5);
             Assert.True(Util.Until(() => Shows(0)));
             Assert.Equal(new[] { 1, 0 }, changed);
+
+            // Pressed again while the page still turns, the page follows the pointer step by step.
+            box.Drag(250, 200, -150, 5);
+            box.Down(100, 200);
+            for (int x = 105; x <= 120; x += 5) box.MoveTo(x, 200);
+            Assert.True(Util.Same(IconColors[1], box.Shot().GetPixel(215, 50)), "moved by 20");
+            box.Up(120, 200);
+            Assert.True(Util.Until(() => Shows(1)));
         }
 
         [Fact]
@@ -169,6 +181,15 @@ namespace PrisaVel.Tests
             Assert.True(Ends(1, back));
             pad.Roll(0);
             Assert.True(Ends(0, back));
+
+            Bitmap split = Util.Solid(320, 240, Color.Yellow);
+            using (Graphics gr = Graphics.FromImage(split)) gr.FillRectangle(Brushes.Cyan, 160, 0, 160, 240);
+            pad.BackgloundImage = split;
+            back = box.Image;
+            pad.Roll(1);
+            Assert.True(Util.Until(() => box.Image != back));
+            Assert.True(Util.Same(Color.Yellow, ((Bitmap)box.Image).GetPixel(0, 120)), "the left edge shows the page that rolls away");
+            Assert.True(Util.Until(() => box.Image == back));
         }
 
         [Fact]

@@ -12,14 +12,14 @@ namespace PrisaVel.Tests
         TestBox box;
         ISOPiPod pod;
 
-        /// <summary>A shown pod of six one-colour pictures loaded from files, captioned pic0 to pic5.</summary>
-        void MakePod()
+        /// <summary>A shown pod of one-colour pictures loaded from files, captioned pic0 and on.</summary>
+        void MakePod(int count = 6, int height = 300)
         {
-            box = Util.ShownBox(640, 300);
+            box = Util.ShownBox(640, height);
             pod = new ISOPiPod(box);
             string folder = Path.Combine(Path.GetTempPath(), "prisavel-pod");
             Directory.CreateDirectory(folder);
-            for (int i = 0; i < Colors.Length; i++)
+            for (int i = 0; i < count; i++)
             {
                 string file = Path.Combine(folder, "pic" + i + ".png");
                 Util.Solid(100, 80, Colors[i]).Save(file);
@@ -27,10 +27,10 @@ namespace PrisaVel.Tests
             }
         }
 
-        /// <summary>Which picture is drawn wide in the middle, or -1.</summary>
-        int Current()
+        /// <summary>Which picture is drawn wide at (x, y), by default in the middle, or -1.</summary>
+        int Current(int x = 285, int y = 100)
         {
-            Color c = ((Bitmap)box.Image).GetPixel(285, 100);
+            Color c = box.Image == null ? Color.Empty : ((Bitmap)box.Image).GetPixel(x, y);
             return Array.FindIndex(Colors, k => Util.Same(k, c));
         }
 
@@ -67,6 +67,28 @@ namespace PrisaVel.Tests
             box.Drag(200, 100, 100, 10);
             int back = Settled();
             Assert.True(back >= 0 && back < next, "backwards to " + back);
+        }
+
+        [Fact]
+        public void APodLowerThan232PixelsOrWithFewerThanFourPicturesDrawsAndFlicks()
+        {
+            // The pictures stand 40 pixels above the bottom edge, so a short pod shows their lower part.
+            MakePod(6, 150);
+            pod.Draw();
+            Assert.Equal(3, Current(285, 30));
+
+            // An empty pod takes a flick, then two pictures.
+            MakePod(0);
+            pod.Draw();
+            box.Drag(200, 100, 100, 10);
+            Util.Pump(300);
+            for (int i = 0; i < 2; i++) pod.AddImage(Util.Solid(100, 80, Colors[i]));
+            pod.Draw();
+            box.Drag(200, 100, 100, 10);
+            Util.Pump(1500);
+            Assert.Equal(0, Current(150));
+            box.Drag(400, 100, -100, 10);
+            Assert.True(Util.Until(() => Current(150) == 1));
         }
 
         [Fact]
