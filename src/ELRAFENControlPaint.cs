@@ -73,9 +73,9 @@ namespace PrisaVel
             int B = color.B;
             // The second gradient starts at the base channel plus 128, capped at 255. From white
             // that is 255; from a channel of 100 it would be 228.
-            int RGB = (color.R+128>255)?255:(color.R +128);
-            int RGG = (color.G + 128 > 255) ? 255 : (color.G + 128);
-            int RGB1 = (color.B + 128 > 255) ? 255 : (color.B + 128);
+            int R2 = (color.R+128>255)?255:(color.R +128);
+            int G2 = (color.G + 128 > 255) ? 255 : (color.G + 128);
+            int B2 = (color.B + 128 > 255) ? 255 : (color.B + 128);
             // One horizontal line per row, so each gradient runs from top to bottom over exactly
             // rect.Height rows.
             for (int i = 0; i < rect.Height; i++)
@@ -96,7 +96,7 @@ namespace PrisaVel
                 G = ((G-2) < 0) ? 0 : (G-2);
                 B = ((B-2) < 0) ? 0 : (B-2);
 
-                Color c2 = Color.FromArgb(RGB, RGG, RGB1);
+                Color c2 = Color.FromArgb(R2, G2, B2);
                 Pen pen2 = new Pen(c2);
                 gr2.DrawLine(
                     pen2,
@@ -108,9 +108,9 @@ namespace PrisaVel
 
                 // Darkens by 3 per row and clamps at 0. Row 10 is 225, and from row 85 on the line
                 // is black.
-                RGB = ((RGB-3) < 0) ? 0 : (RGB-3);
-                RGG = ((RGG-3) < 0) ? 0 : (RGG-3);
-                RGB1 = ((RGB1 - 3) < 0) ? 0 : (RGB1 - 3);
+                R2 = ((R2-3) < 0) ? 0 : (R2-3);
+                G2 = ((G2-3) < 0) ? 0 : (G2-3);
+                B2 = ((B2 - 3) < 0) ? 0 : (B2 - 3);
             }
             // Empty text skips drawing; a null Text throws NullReferenceException here.
             if (Text.Length > 0)
@@ -131,11 +131,9 @@ namespace PrisaVel
             }           
 
             bmp = GraphicsUtil.RoundCorner(bmp, 5, Color.Black);
-            Bitmap bmp3 = new Bitmap(rect.Width, rect.Height);
-
             bmp2 = GraphicsUtil.RoundCorner(bmp2, 5, Color.Black);
             gr.DrawImage(bmp, rect);
-            sf.Dispose(); gr1.Dispose(); gr2.Dispose(); bmp.Dispose(); bmp2.Dispose(); bmp3.Dispose();
+            sf.Dispose(); gr1.Dispose(); gr2.Dispose(); bmp.Dispose(); bmp2.Dispose();
         }
 
         /// <summary>
@@ -252,20 +250,20 @@ namespace PrisaVel
             }
 
             int CornerWidth = Radius;
-            int CornerheigHt = Radius;
+            int CornerHeight = Radius;
             // Left or Right makes each corner half the rectangle's height, so the two corners on
             // that side join into a half ellipse. A height of 40 gives 20-pixel corners, and odd
             // heights round down.
             if ((Flags & RoundBorderFlags.Left) != 0 || (Flags & RoundBorderFlags.Right) != 0)
             {
-                CornerheigHt = Rect.Height / 2;
+                CornerHeight = Rect.Height / 2;
             }
 
             // One full ellipse of twice the corner size holds all four corners, one per quadrant.
             // Radius 8 with a 40-high Left-rounded rect gives a 16x40 ellipse with 8x20 quadrants.
             // A zero Radius or height makes a zero-sized bitmap, which the Bitmap constructor
             // rejects with an exception.
-            Bitmap bmpCorner = new Bitmap(CornerWidth * 2, CornerheigHt * 2);
+            Bitmap bmpCorner = new Bitmap(CornerWidth * 2, CornerHeight * 2);
             Graphics grCorner = Graphics.FromImage(bmpCorner);
 
             Brush brBack = new SolidBrush(BackColor);
@@ -286,7 +284,7 @@ namespace PrisaVel
 
             // The middle section is filled edge to edge and gets vertical side lines only when the
             // rect is taller than two corner heights.
-            if (Rect.Height > CornerheigHt * 2)
+            if (Rect.Height > CornerHeight * 2)
             {
                 gr.FillRectangle(brBack, new Rectangle(Rect.Left, Rect.Top + Radius, Rect.Width, Rect.Height - Radius * 2));
                 gr.DrawLine(penBorder, Rect.Left, Rect.Top + Radius, Rect.Left, Rect.Bottom - Radius);
@@ -299,26 +297,26 @@ namespace PrisaVel
             if ((Flags & RoundBorderFlags.Left) != 0 || (Flags & RoundBorderFlags.LeftTop) != 0 )
             {
                 gr.DrawImage(bmpCorner,
-                       new Rectangle(Rect.X,Rect.Y,CornerWidth, CornerheigHt),
-                       new Rectangle(0, 0, CornerWidth, CornerheigHt), GraphicsUnit.Pixel);
+                       new Rectangle(Rect.X,Rect.Y,CornerWidth, CornerHeight),
+                       new Rectangle(0, 0, CornerWidth, CornerHeight), GraphicsUnit.Pixel);
             }
             if ((Flags & RoundBorderFlags.Left) != 0 || (Flags & RoundBorderFlags.LeftBottom) != 0)
             {
                 gr.DrawImage(bmpCorner,
-                    new Rectangle(Rect.X,Rect.Bottom - CornerheigHt,CornerWidth,CornerheigHt),
-                    new Rectangle(0,CornerheigHt,CornerWidth,CornerheigHt), GraphicsUnit.Pixel);
+                    new Rectangle(Rect.X,Rect.Bottom - CornerHeight,CornerWidth,CornerHeight),
+                    new Rectangle(0,CornerHeight,CornerWidth,CornerHeight), GraphicsUnit.Pixel);
             }
             if ((Flags & RoundBorderFlags.Right) != 0 || (Flags & RoundBorderFlags.RightTop) != 0)
             {
                 gr.DrawImage(bmpCorner,
-                    new Rectangle(Rect.Right - CornerWidth, Rect.Y, CornerWidth, CornerheigHt),
-                    new Rectangle(CornerWidth, 0, CornerWidth, CornerheigHt),GraphicsUnit.Pixel);
+                    new Rectangle(Rect.Right - CornerWidth, Rect.Y, CornerWidth, CornerHeight),
+                    new Rectangle(CornerWidth, 0, CornerWidth, CornerHeight),GraphicsUnit.Pixel);
             }
             if ((Flags & RoundBorderFlags.Right) != 0 || (Flags & RoundBorderFlags.RightBottom) != 0)
             {
                 gr.DrawImage(bmpCorner,
-                    new Rectangle(Rect.Right - CornerWidth, Rect.Bottom - CornerheigHt, CornerWidth, CornerheigHt),
-                    new Rectangle(CornerWidth, CornerheigHt, CornerWidth, CornerheigHt), GraphicsUnit.Pixel);
+                    new Rectangle(Rect.Right - CornerWidth, Rect.Bottom - CornerHeight, CornerWidth, CornerHeight),
+                    new Rectangle(CornerWidth, CornerHeight, CornerWidth, CornerHeight), GraphicsUnit.Pixel);
             }
             penBorder.Dispose(); brBack.Dispose(); grCorner.Dispose(); bmpCorner.Dispose();
         }
