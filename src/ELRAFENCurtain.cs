@@ -36,23 +36,23 @@ namespace PrisaVel
             gr.DrawImage(bmp1, 0, CurrentY);
             gr.Dispose();
 
-            int widt1 = bmp1.Width;
+            int width1 = bmp1.Width;
             int height1 = bmp1.Height;
             // Row size in bytes. At 4 bytes per pixel, 32bpp ARGB rows carry no padding, so width
             // times 4 equals the stride.
-            int stride1 = widt1 * 4;
-            int nPadding1 = stride1 * (height1 - 1);
+            int stride1 = width1 * 4;
+            int lastRow1 = stride1 * (height1 - 1);
 
-            BitmapData bmdata11 = bmp1.LockBits(new Rectangle(0, 0, widt1, height1), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
-            byte* scan01 = (byte*)bmdata11.Scan0.ToPointer();
+            BitmapData bmdata1 = bmp1.LockBits(new Rectangle(0, 0, width1, height1), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            byte* scan1 = (byte*)bmdata1.Scan0.ToPointer();
 
-            BitmapData bmdata12 = bmp2.LockBits(new Rectangle(0, 0, bmp2.Width, bmp2.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
-            byte* scan02 = (byte*)bmdata12.Scan0.ToPointer();
+            BitmapData bmdata2 = bmp2.LockBits(new Rectangle(0, 0, bmp2.Width, bmp2.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            byte* scan2 = (byte*)bmdata2.Scan0.ToPointer();
 
             int wid = bmpBody.Width;
             int hei = bmpBody.Height;
             int stride = wid * 4;
-            int nPadding = stride * (hei - 1);
+            int lastRow = stride * (hei - 1);
             BitmapData bmdata = bmpBody.LockBits(new Rectangle(0, 0, wid, hei), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             byte* scan0 = (byte*)bmdata.Scan0.ToPointer();
 
@@ -64,25 +64,25 @@ namespace PrisaVel
                     // are indexed the same way, which keeps the image upright. With bmpBody 100
                     // high, bmp1 300 high and CurrentY 50, y=0 copies bmp1 row 249 into body row
                     // 99.
-                    int pos = nPadding - y * stride + x * 4;
+                    int pos = lastRow - y * stride + x * 4;
                     // Rows past bmp1's end are not copied. With CurrentY 250 and bmp1 300 high,
                     // only y 0 to 49 are copied, and the other rows keep what DrawImage drew.
                     // Columns past bmp1's width are not copied either.
-                    if (CurrentY >= 0 && CurrentY + y < height1 && x < widt1)
+                    if (CurrentY >= 0 && CurrentY + y < height1 && x < width1)
                     {
-                        int pos1 = nPadding1 - (CurrentY + y) * stride1 + x * 4;
+                        int pos1 = lastRow1 - (CurrentY + y) * stride1 + x * 4;
 
-                        scan0[pos] = scan01[pos1];
-                        scan0[pos + 1] = scan01[pos1 + 1];
-                        scan0[pos + 2] = scan01[pos1 + 2];
-                        scan0[pos + 3] = scan01[pos1 + 3];
+                        scan0[pos] = scan1[pos1];
+                        scan0[pos + 1] = scan1[pos1 + 1];
+                        scan0[pos + 2] = scan1[pos1 + 2];
+                        scan0[pos + 3] = scan1[pos1 + 3];
                     }
 
                 }
             }
 
-            bmp1.UnlockBits(bmdata11);
-            bmp2.UnlockBits(bmdata12);
+            bmp1.UnlockBits(bmdata1);
+            bmp2.UnlockBits(bmdata2);
             bmpBody.UnlockBits(bmdata);
 
             CurrentY += Step;

@@ -15,8 +15,6 @@ namespace PrisaVel
 
         unsafe public Bitmap Roll(int step, int count, Bitmap Bitmap1st, Bitmap Bitmap2nd)
         {
-            DateTime Start = DateTime.Now;
-
             bmp1st = Bitmap1st;
             bmp2nd = Bitmap2nd;
 
@@ -35,17 +33,17 @@ namespace PrisaVel
             int w4_draw = bmp1st.Width * 4;
             int wdraw = bmpDraw.Width;
 
-            float w1stline = w1st * ((float)step / (float)count);
+            float w1stline = w1st * ((float)step / count);
             float w1stlineW = w1st / w1stline;
-            float h1stline = h1st * ShortLongRate + (h1st - h1st * ShortLongRate) * ((float)step / (float)count);
+            float h1stline = h1st * ShortLongRate + (h1st - h1st * ShortLongRate) * ((float)step / count);
             float h1stlineH = (h1st - h1stline) / w1stline;
 
-            float w2ndline = w2nd * ((float)(count - step) / (float)count);
+            float w2ndline = w2nd * ((float)(count - step) / count);
             float w2ndlineW = w2nd / w2ndline;
-            float h2ndline = h2nd * ShortLongRate + (h2nd - h2nd * ShortLongRate) * ((float)(count - step) / (float)count);
+            float h2ndline = h2nd * ShortLongRate + (h2nd - h2nd * ShortLongRate) * ((float)(count - step) / count);
             float h2ndlineH = (h2nd - h2ndline) / w2ndline;
 
-            int wline = (int)(wdraw * ((float)step / (float)count));
+            int wline = (int)(wdraw * ((float)step / count));
 
             grDraw.Clear(Color.Black);
 
@@ -69,7 +67,7 @@ namespace PrisaVel
                         for (int y = 0; y < h1st - 1; y++)
                         {
                             int nP1st = y * w4_1st + (int)(w1stlineW * x) * 4;
-                            int nPdraw = (ymove + (int)((float)y * hmove)) * w4_draw + x * 4;
+                            int nPdraw = (ymove + (int)(y * hmove)) * w4_draw + x * 4;
                             pDraw[nPdraw + 0] = pScan1st[nP1st + 0];
                             pDraw[nPdraw + 1] = pScan1st[nP1st + 1];
                             pDraw[nPdraw + 2] = pScan1st[nP1st + 2];
@@ -84,7 +82,7 @@ namespace PrisaVel
                         for (int y = 0; y < h2nd - 1; y++)
                         {
                             int nP2nd = y * w4_1st + (int)(w2ndlineW * xx) * 4;
-                            int nPdraw = (ymove + (int)((float)y * hmove)) * w4_draw + x * 4;
+                            int nPdraw = (ymove + (int)(y * hmove)) * w4_draw + x * 4;
                             pDraw[nPdraw + 0] = pScan2nd[nP2nd + 0];
                             pDraw[nPdraw + 1] = pScan2nd[nP2nd + 1];
                             pDraw[nPdraw + 2] = pScan2nd[nP2nd + 2];

@@ -10,7 +10,6 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.Windows.Forms;
 
 namespace PrisaVel
 {
@@ -36,8 +35,6 @@ namespace PrisaVel
         /// <returns>회전시킨 Bitmap 이미지</returns>
         public unsafe Bitmap Roll(int step, int count, Bitmap Bitmap1st, Bitmap Bitmap2nd)
         {
-            DateTime now = DateTime.Now;
-
             this.bmp1st = Bitmap1st;
             this.bmp2nd = Bitmap2nd;
 
@@ -75,7 +72,7 @@ namespace PrisaVel
             // height 200 and step 1 of 4, 50 rows are used and output row 10 reads source row 40.
             // At step 0 the division gives float infinity, but the top band is then empty and is
             // never sampled.
-            float HeightClosed = bmp1H * ((float)step / (float)count);
+            float HeightClosed = bmp1H * ((float)step / count);
             float HeightClosedOneStep = bmp1H / HeightClosed;
 
             // The top row of the first image's band is wTmpClosed wide, and each lower row grows
@@ -83,22 +80,22 @@ namespace PrisaVel
             // ShortLongRate 0.5, step 1 of 4: 200 + 200 × 0.25 = 250, growing 150 / 50 = 3 per
             // row. ShortLongRate is the narrow edge's fraction of full width at the start of a
             // band's travel.
-            float wTmpClosed = bmp1W * this.ShortLongRate + (bmp1W - bmp1W * this.ShortLongRate) * ((float)step / (float)count);
+            float wTmpClosed = bmp1W * this.ShortLongRate + (bmp1W - bmp1W * this.ShortLongRate) * ((float)step / count);
             float wClosedOneStep = (bmp1W - wTmpClosed) / HeightClosed;
 
             // This mirrors the first image's band for the second image, using the remaining share
             // (count-step)/count. The widths run the other way, from full width at the seam to
             // wTmpOpened at the bottom. At step equal to count the band is empty and the infinite
             // ratios are never used.
-            float HeightOpened = bmpDrawH * (float)(count - step) / (float)count;
+            float HeightOpened = bmpDrawH * (float)(count - step) / count;
             float HeightOpenedOneStep = bmpDrawH / HeightOpened;
 
-            float wTmpOpened = bmp2W * this.ShortLongRate + (bmp2W - bmp2W * this.ShortLongRate) * ((float)(count - step) / (float)count);
+            float wTmpOpened = bmp2W * this.ShortLongRate + (bmp2W - bmp2W * this.ShortLongRate) * ((float)(count - step) / count);
             float wOpenedOneStep = (bmp2W - wTmpOpened) / HeightOpened;
 
             // Output rows above this index come from the first image, and the rest from the
             // second.
-            int StartYClosed = (int)(bmpDrawH * ((float)step / (float)count));
+            int StartYClosed = (int)(bmpDrawH * ((float)step / count));
 
             #endregion
 
@@ -134,17 +131,17 @@ namespace PrisaVel
                     {
                         #region << Close >>
 
-                        float wTmpWidth = (wTmpClosed + wClosedOneStep * (float)i) / (float)bmp1W;
+                        float wTmpWidth = (wTmpClosed + wClosedOneStep * i) / bmp1W;
                         // Centres the row: half the full width minus half this row's width.
-                        int StartXClosed = (int)((float)(bmp1W / 2) - (wTmpClosed / 2.0f) - ((float)(wClosedOneStep * i) / 2.0f));
+                        int StartXClosed = (int)(bmp1W / 2 - (wTmpClosed / 2.0f) - ((wClosedOneStep * i) / 2.0f));
                         for (int j = 0; j < bmp1W - 1; j++)
                         {
-                            int bmp1st_Start = (int)(HeightClosedOneStep * (float)i) * Stride1 + j * 4;
+                            int bmp1st_Start = (int)(HeightClosedOneStep * i) * Stride1 + j * 4;
 
                             // Source pixel j goes to the row start plus j times the row's scale
                             // factor, truncated; all four bytes are copied, so channel order does
                             // not matter.
-                            int bmpDraw_X = i * StrideDraw + ((StartXClosed + ((int)((float)j * wTmpWidth))) * 4);
+                            int bmpDraw_X = i * StrideDraw + ((StartXClosed + ((int)(j * wTmpWidth))) * 4);
                             ptrDraw[bmpDraw_X] = ptr1st[bmp1st_Start];
                             ptrDraw[bmpDraw_X + 1] = ptr1st[bmp1st_Start + 1];
                             ptrDraw[bmpDraw_X + 2] = ptr1st[bmp1st_Start + 2];
@@ -158,14 +155,14 @@ namespace PrisaVel
                         int Idx = i - StartYClosed;
                         // Idx counts rows below the seam, so the width term HeightOpened-Idx is
                         // largest at the seam, giving full width, and shrinks toward the bottom.
-                        float wTmpWidth = (wTmpOpened + wOpenedOneStep * (HeightOpened - Idx)) / (float)bmp2W;
+                        float wTmpWidth = (wTmpOpened + wOpenedOneStep * (HeightOpened - Idx)) / bmp2W;
                         // Half of the width lost so far, which keeps the narrowing row centred.
                         int StartXOpened = (int)(wOpenedOneStep * Idx / 2.0f);
                         for (int j = 0; j < bmp2W - 1; j++)
                         {
                             int bmp2nd_Start = (int)(HeightOpenedOneStep * Idx) * Stride2 + j * 4;
 
-                            int bmpDraw_X = i * StrideDraw + ((StartXOpened + ((int)((float)j * wTmpWidth))) * 4);
+                            int bmpDraw_X = i * StrideDraw + ((StartXOpened + ((int)(j * wTmpWidth))) * 4);
                             ptrDraw[bmpDraw_X] = ptr2nd[bmp2nd_Start];
                             ptrDraw[bmpDraw_X + 1] = ptr2nd[bmp2nd_Start + 1];
                             ptrDraw[bmpDraw_X + 2] = ptr2nd[bmp2nd_Start + 2];
@@ -178,7 +175,7 @@ namespace PrisaVel
             }
             catch (Exception e)
             {
-                System.Console.WriteLine(e.Message);
+                Console.WriteLine(e.Message);
             }
             finally
             {
