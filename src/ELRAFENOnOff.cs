@@ -30,17 +30,17 @@ namespace PrisaVel
 
             int cng = 2;
             int R = 192; int G = 192; int B = 192;
-            int ColorChange = 0;
-            int Counter = 0;
-            int BlueRise = (255 - m_DrawRect.Height * cng);
+            int RedOn = 0;
+            int GreenOn = 0;
+            int BlueOn = (255 - m_DrawRect.Height * cng);
             for (int x = 0; x < m_DrawRect.Height; x++)
             {
-                Color Color = Color.FromArgb(ColorChange, Counter, BlueRise < 0 ? 0 : BlueRise);
+                Color Color = Color.FromArgb(RedOn, GreenOn, BlueOn < 0 ? 0 : BlueOn);
                 using (Pen pen = new Pen(Color)) gr.DrawLine(pen, 0, x, m_DrawRect.Width - bmpButton.Width / 2, x);
 
-                ColorChange = ColorChange + cng > 255 ? 255 : ColorChange + cng;
-                Counter = Counter + cng > 255 ? 255 : Counter + cng;
-                BlueRise = BlueRise + cng > 255 ? 255 : BlueRise + cng;
+                RedOn = RedOn + cng > 255 ? 255 : RedOn + cng;
+                GreenOn = GreenOn + cng > 255 ? 255 : GreenOn + cng;
+                BlueOn = BlueOn + cng > 255 ? 255 : BlueOn + cng;
 
                 Color Color2 = Color.FromArgb(R, G, B);
                 using (Pen pen = new Pen(Color2)) gr.DrawLine(pen, m_DrawRect.Width - bmpButton.Width / 2, x, bmpBody.Width, x);
