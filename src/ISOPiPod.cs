@@ -17,7 +17,7 @@ namespace PrisaVel
 
         private Timer timer1;
         private int CX;
-        private int UX;
+        private int DownX;
         private int MX;
         private TimeSpan ts;
         private DateTime st;
@@ -95,11 +95,11 @@ namespace PrisaVel
             gr.Dispose();
             float Rate = 192;
 
-            float WakeRate = (((float)192) / Height);
+            float AlphaStep = 192f / Height;
             int C = 0;
             for (int y = i.Bitmap.Height - Height; y < i.Bitmap.Height; y++)
             {
-                Rate = (int)(Rate - WakeRate);
+                Rate = (int)(Rate - AlphaStep);
 
                 if (Rate < 0)
                 {
@@ -170,7 +170,7 @@ namespace PrisaVel
             st = DateTime.Now;
 
             CX = e.X;
-            UX = e.X;
+            DownX = e.X;
             MX = 0;
 
             //モーメンタム停止
@@ -190,9 +190,9 @@ namespace PrisaVel
 
         private void PicBox_MouseUp(object sender, MouseEventArgs e)
         {
-            MX = e.X - UX;
+            MX = e.X - DownX;
             ts = DateTime.Now.Subtract(st);
-            Speed = Math.Abs((double)MX / ts.TotalMilliseconds);
+            Speed = Math.Abs(MX / ts.TotalMilliseconds);
 
             MaxDrawStepNext = 20;
             if (Speed < 0.2)
@@ -330,35 +330,35 @@ namespace PrisaVel
             int X = (int)LeftPos;
             bool NoFill = true;
 
-            float WakeRate = WidthRateIni;
-            float WakeHieght = ShortSideRateIni;
-            float R = WakeRate;
+            float WidthRate = WidthRateIni;
+            float HeightRate = ShortSideRateIni;
+            float R = WidthRate;
             LastX = 0;
 
-            LeftPos = LeftPos - (CurrentNext * ((float)Items[0].Bitmap.Width * WidthRateIni)) / MaxDrawStep;
+            LeftPos = LeftPos - (CurrentNext * (Items[0].Bitmap.Width * WidthRateIni)) / MaxDrawStep;
             if (DrawCount == 0)
-                LeftPos = -LeftIndex * ((float)Items[0].Bitmap.Width * WidthRateIni);
+                LeftPos = -LeftIndex * (Items[0].Bitmap.Width * WidthRateIni);
 
 
             m_gr.Clear(BackColor);
 
             //描画位置
-            int w, x, y, z;
+            int w, h, stride, lastRow;
             w = bmpImage.Width;
-            x = bmpImage.Height;
-            y = w * 4;
-            z = y * (x - 1);
+            h = bmpImage.Height;
+            stride = w * 4;
+            lastRow = stride * (h - 1);
             
-            BitmapData srcdata = bmpImage.LockBits(new Rectangle(0, 0, w, x), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+            BitmapData drawData = bmpImage.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             unsafe
             {
-                byte* srcptr = (byte*)srcdata.Scan0.ToPointer();
+                byte* drawPtr = (byte*)drawData.Scan0.ToPointer();
 
                 for (int i = 0; i < Items.Count; i++)
                 {
                     ImageItem srcbmp = Items[i];
                     //縮小倍率
-                    R = WakeRate;
+                    R = WidthRate;
                     if ((X + srcbmp.Bitmap.Width) <= 0)
                     {
                         X += (int)(srcbmp.Bitmap.Width * R);
@@ -370,23 +370,23 @@ namespace PrisaVel
                         continue;
                     }
 
-                    int xx, yy, xy, zz;
-                    xx = srcbmp.Bitmap.Width;
-                    yy = srcbmp.Bitmap.Height;
-                    xy = xx * 4;
-                    zz = xy * (yy - 1);
-                    BitmapData mergedata = srcbmp.Bitmap.LockBits(new Rectangle(0, 0, xx, yy), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+                    int itemW, itemH, itemStride, itemLastRow;
+                    itemW = srcbmp.Bitmap.Width;
+                    itemH = srcbmp.Bitmap.Height;
+                    itemStride = itemW * 4;
+                    itemLastRow = itemStride * (itemH - 1);
+                    BitmapData mergedata = srcbmp.Bitmap.LockBits(new Rectangle(0, 0, itemW, itemH), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
                     byte* mergeptr = (byte*)mergedata.Scan0.ToPointer();
 
-                    WakeHieght = ShortSideRateIni;
+                    HeightRate = ShortSideRateIni;
                     if (i == CurrentIndex)
-                        WakeHieght = ShortSideRateIni + ((WidthRateIni / MaxDrawStep) * (MaxDrawStep - DrawCount));
+                        HeightRate = ShortSideRateIni + ((WidthRateIni / MaxDrawStep) * (MaxDrawStep - DrawCount));
                     if (i == CurrentIndex + CurrentNext)
-                        WakeHieght = ShortSideRateIni + ((WidthRateIni / MaxDrawStep)* (DrawCount+1));
+                        HeightRate = ShortSideRateIni + ((WidthRateIni / MaxDrawStep)* (DrawCount+1));
 
-                    float NewHeight = (yy * WakeHieght);
+                    float NewHeight = (itemH * HeightRate);
 
-                    float NewHeightJ = (yy - NewHeight) / xx / 2;
+                    float NewHeightJ = (itemH - NewHeight) / itemW / 2;
 
                     //描画開始位置設定
                     int FromIndex = 0;
@@ -394,24 +394,24 @@ namespace PrisaVel
                     int LastY = 0;
 
                     int Z1 = 0;
-                    for (int xi = 0; xi < xx; xi++)
+                    for (int xi = 0; xi < itemW; xi++)
                     {
                         float Y1 = 0;
-                        float Y2 = yy;
+                        float Y2 = itemH;
                         float YR = 1;
                         if (CurrentNext > 0)
                         {
                             if (i < CurrentIndex)
                             {
                                 Y1 = (NewHeightJ * xi);
-                                Y2 = yy - Y1 * 2;
-                                YR = Y2 / yy;
+                                Y2 = itemH - Y1 * 2;
+                                YR = Y2 / itemH;
                             }
                             else if (i > CurrentIndex + 1)
                             {
-                                Y1 = (NewHeightJ * (xx - xi));
-                                Y2 = yy - Y1 * 2;
-                                YR = Y2 / yy;
+                                Y1 = (NewHeightJ * (itemW - xi));
+                                Y2 = itemH - Y1 * 2;
+                                YR = Y2 / itemH;
                              }
                             else if (i == CurrentIndex)
                             {
@@ -425,8 +425,8 @@ namespace PrisaVel
                                     Z1 = -3 * (MaxDrawStep - DrawCount);
                                 }
                                 Y1 = (NewHeightJ * xi);
-                                Y2 = yy - Y1 * 2;
-                                YR = Y2 / yy;
+                                Y2 = itemH - Y1 * 2;
+                                YR = Y2 / itemH;
                                 //ステート選択
                                 R = WidthRateIni + (ShortSideRateIni / MaxDrawStep) * (MaxDrawStep - DrawCount);
                             }
@@ -444,9 +444,9 @@ namespace PrisaVel
 
                                 NextIndex = CurrentIndex + 1;
 
-                                Y1 = (NewHeightJ * (xx - xi));
-                                Y2 = yy - Y1 * 2;
-                                YR = Y2 / yy;
+                                Y1 = (NewHeightJ * (itemW - xi));
+                                Y2 = itemH - Y1 * 2;
+                                YR = Y2 / itemH;
                                 //ステート選択
                                 R = WidthRateIni + (ShortSideRateIni / MaxDrawStep) * (DrawCount+1);
                             }
@@ -456,14 +456,14 @@ namespace PrisaVel
                             if (i < CurrentIndex - 1)
                             {
                                 Y1 = (NewHeightJ * xi);
-                                Y2 = yy - Y1 * 2;
-                                YR = Y2 / yy;
+                                Y2 = itemH - Y1 * 2;
+                                YR = Y2 / itemH;
                             }
                             else if (i > CurrentIndex)
                             {
-                                Y1 = (NewHeightJ * (xx - xi));
-                                Y2 = yy - Y1 * 2;
-                                YR = Y2 / yy;
+                                Y1 = (NewHeightJ * (itemW - xi));
+                                Y2 = itemH - Y1 * 2;
+                                YR = Y2 / itemH;
                             }
                             else if (i == CurrentIndex - 1)
                             {
@@ -478,8 +478,8 @@ namespace PrisaVel
                                     Z1 = -3 * (MaxDrawStep - DrawCount);
                                 }
                                 Y1 = (NewHeightJ * xi);
-                                Y2 = yy - Y1 * 2;
-                                YR = Y2 / yy;
+                                Y2 = itemH - Y1 * 2;
+                                YR = Y2 / itemH;
                                 //ステート選択
                                 R = WidthRateIni + (ShortSideRateIni / MaxDrawStep) * (DrawCount + 1);
                             }
@@ -494,15 +494,15 @@ namespace PrisaVel
                                 {
                                     Z1 = 3 * (MaxDrawStep - DrawCount);
                                 }
-                                Y1 = (NewHeightJ * (xx - xi));
-                                Y2 = yy - Y1 * 2;
-                                YR = Y2 / yy;
+                                Y1 = (NewHeightJ * (itemW - xi));
+                                Y2 = itemH - Y1 * 2;
+                                YR = Y2 / itemH;
                                 //ステート選択
                                 R = WidthRateIni + (ShortSideRateIni / MaxDrawStep) * (MaxDrawStep - DrawCount);
                             }
                         }
 
-                        for (int yi = 0; yi < yy; yi++)
+                        for (int yi = 0; yi < itemH; yi++)
                         {
                             int yz = (int)(Y1 + yi * YR) + TopPos;
  
@@ -510,8 +510,8 @@ namespace PrisaVel
                             {
                                 int ZY = (int)(X + xi * R) + Z1;
 
-                                ToIndex = z - ((yz) * y) + ZY * 4;
-                                FromIndex = zz - (yi * xy) + xi * 4;
+                                ToIndex = lastRow - ((yz) * stride) + ZY * 4;
+                                FromIndex = itemLastRow - (yi * itemStride) + xi * 4;
                                 LastY = yz;
 
                                 if (LastX > ZY && CurrentIndex < i)
@@ -523,12 +523,12 @@ namespace PrisaVel
                                 //上→上
                                 try
                                 {
-                                    if (ZY >= 0 && ZY <w && yz < x)
+                                    if (ZY >= 0 && ZY <w && yz < h)
                                     {
-                                        srcptr[ToIndex] = mergeptr[FromIndex];
-                                        srcptr[ToIndex + 1] = mergeptr[FromIndex + 1];
-                                        srcptr[ToIndex + 2] = mergeptr[FromIndex + 2];
-                                        srcptr[ToIndex + 3] = mergeptr[FromIndex + 3];
+                                        drawPtr[ToIndex] = mergeptr[FromIndex];
+                                        drawPtr[ToIndex + 1] = mergeptr[FromIndex + 1];
+                                        drawPtr[ToIndex + 2] = mergeptr[FromIndex + 2];
+                                        drawPtr[ToIndex + 3] = mergeptr[FromIndex + 3];
                                     }
                                 }
                                 catch (Exception)
@@ -547,7 +547,7 @@ namespace PrisaVel
                     }
                 }
             }
-            bmpImage.UnlockBits(srcdata);
+            bmpImage.UnlockBits(drawData);
 
             if (NoFill)
             {
