@@ -399,7 +399,6 @@ namespace PrisaVel
             {
                Font f1 = fntTitle;
                Rectangle r4 = new Rectangle(pi.Rect.Left, pi.Rect.Top, pi.Rect.Width, pi.Rect.Height);
-               Rectangle r5 = new Rectangle(pi.Rect.Left, pi.Rect.Top, 16, 16);
                if (SelectedItem == pi)
                {
                   r4.Inflate(new Size(SelectedSize, SelectedSize));

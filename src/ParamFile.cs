@@ -147,9 +147,9 @@ namespace PrisaVel
         {
             // Missing keys give an empty string; the lookup does not upper-case the key, so a
             // lower-case key is not found.
-            if (this.ContainsKey((string)key))
+            if (this.ContainsKey(key))
             {
-                return this[(string)key].Value;
+                return this[key].Value;
             }
 
             return "";
